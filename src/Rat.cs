@@ -150,7 +150,7 @@ public class Rat : MonoBehaviour
 				
 				// The target point must be visible from the camera dummy, so the view never tilts
 				// toward floor behind a wall.
-				if(!Physics.Linecast(transCamDummy.position, destination + Vector3.up * 0.05f, out hit, cageLayerMask))
+				if(!Physics.Linecast(transCamDummy.position, destination + Vector3.up * 0.05f, cageLayerMask))
 				{
 					if(!Physics.Linecast(destination+ Vector3.up, destination + Vector3.up * 0.05f, cageLayerMask))
 					if(Vector3.Angle(Vector3.up, hit.normal) < 45.0f)
