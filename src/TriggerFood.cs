@@ -12,7 +12,7 @@ public class TriggerFood : Trigger
 	
 	Vector3[] arounds;
 	
-	int current;
+	int current = -1;
 	
 	float time;
 	
@@ -99,7 +99,7 @@ public class TriggerFood : Trigger
 		
 		StopCoroutine("UpdateCR");
 		
-		// current is -1 after stopping, so a repeated UseStop does not restore a pose again.
+		// current is -1 before a Use and after stopping, so a UseStop without a Use restores no pose.
 		if(current < 0)
 		{
 			return;
