@@ -219,8 +219,6 @@ namespace UnityEngine
 			t = Mathf.Clamp01(t);
 			return new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t);
 		}
-
-		public override string ToString() => string.Format("({0:F2}, {1:F2}, {2:F2}, {3:F2})", r, g, b, a);
 	}
 
 	public static class Mathf

@@ -17,11 +17,16 @@ namespace UnityEngine
 
 		public static Object Instantiate(Object original)
 		{
+			return Instantiate(original, ((GameObject)original).transform.position, ((GameObject)original).transform.rotation);
+		}
+
+		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
+		{
 			GameObject source = (GameObject)original;
 			GameObject clone = new GameObject(source.name + "(Clone)");
 			clone.layer = source.layer;
-			clone.transform.position = source.transform.position;
-			clone.transform.rotation = source.transform.rotation;
+			clone.transform.position = position;
+			clone.transform.rotation = rotation;
 			clone.transform.localScale = source.transform.localScale;
 			List<Component> added = new List<Component>();
 			foreach(Component c in source.components)
@@ -41,14 +46,6 @@ namespace UnityEngine
 				added.Add(copy);
 			}
 			Engine.Awake(added);
-			return clone;
-		}
-
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-		{
-			GameObject clone = (GameObject)Instantiate(original);
-			clone.transform.position = position;
-			clone.transform.rotation = rotation;
 			return clone;
 		}
 
