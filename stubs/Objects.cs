@@ -3,6 +3,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 
 namespace UnityEngine
@@ -89,17 +90,7 @@ namespace UnityEngine
 			return c;
 		}
 
-		public T GetComponent<T>() where T : class
-		{
-			foreach(Component c in components)
-			{
-				if(c is T)
-				{
-					return c as T;
-				}
-			}
-			return null;
-		}
+		public T GetComponent<T>() where T : class => components.OfType<T>().FirstOrDefault();
 
 		public AudioSource audio => GetComponent<AudioSource>();
 	}
@@ -118,14 +109,7 @@ namespace UnityEngine
 
 		public T[] GetComponentsInChildren<T>() where T : class
 		{
-			List<T> found = new List<T>();
-			foreach(Component c in gameObject.components)
-			{
-				if(c is T)
-				{
-					found.Add(c as T);
-				}
-			}
+			List<T> found = gameObject.components.OfType<T>().ToList();
 			foreach(Transform child in transform.children)
 			{
 				found.AddRange(child.GetComponentsInChildren<T>());
