@@ -174,13 +174,13 @@ namespace UnityEngine
 		public Transform GetChild(int index) => children[index];
 		public Vector3 TransformDirection(Vector3 direction) => rotation * direction;
 
-		public Vector3 TransformPoint(Vector3 p)
+		internal Vector3 TransformPoint(Vector3 p)
 		{
 			p = localPosition + localRotation * Vector3.Scale(localScale, p);
 			return parentTransform == null ? p : parentTransform.TransformPoint(p);
 		}
 
-		public Vector3 InverseTransformPoint(Vector3 p)
+		internal Vector3 InverseTransformPoint(Vector3 p)
 		{
 			if(parentTransform != null)
 			{
