@@ -23,7 +23,7 @@ public class Helpers {
     // Pads with zeros to six digits, for example 42 becomes "000042". Negative scores get six
     // zeros before the minus sign.
     for (int i = 100000; i > 0; i /= 10)
-      result += (score < i) ? "0" : string.Empty;
+      result += (score < i && (i > 1 || score < 0)) ? "0" : string.Empty;
     return result + score;
   }
 

@@ -353,10 +353,10 @@ public class Rat : MonoBehaviour
 			
 			Vector3 force = new Vector3(xSpeed * globalFactor, 0.0f, zSpeed * globalFactor);
 			
-			rb.AddForce(trans.TransformDirection(force), ForceMode.VelocityChange);
+			rb.AddForce(trans.TransformDirection(force), ForceMode.Acceleration);
 			
-			// In the air the input still pushes, and the 2% damping per step keeps that push from
-			// building up.
+			// In the air the input still pushes as an acceleration, and the 2% damping per step keeps
+			// that push from building up past about the walking speed.
 			rb.velocity *= 0.98f;
 		}
 	}

@@ -10,8 +10,9 @@ public class SoundPlay : MonoBehaviour
 	{
 		audio.pitch = Random.Range(pitchMin, pitchMax);
 		
-		// Waits the clip length scaled by pitch before destroying the one-shot sound object.
-		yield return new WaitForSeconds(audio.clip.length * audio.pitch);
+		// Waits the clip length over the pitch, as long as the sound plays, before destroying the
+		// one-shot sound object.
+		yield return new WaitForSeconds(audio.clip.length / audio.pitch);
 		
 		Destroy(gameObject);
 	}

@@ -35,6 +35,7 @@ namespace UnityEngine
 	public enum ForceMode
 	{
 		Force,
+		Acceleration,
 		VelocityChange,
 	}
 
@@ -46,7 +47,8 @@ namespace UnityEngine
 		internal Vector3 force;
 		internal HashSet<Collider> touching = new HashSet<Collider>();
 
-		// A force acts over the next physics step; a velocity change at once.
+		// A force acts over the next physics step, an acceleration too but whatever the mass; a
+		// velocity change at once.
 		public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
 		{
 			if(mode == ForceMode.VelocityChange)
@@ -55,7 +57,7 @@ namespace UnityEngine
 			}
 			else
 			{
-				this.force += force;
+				this.force += mode == ForceMode.Acceleration ? force * mass : force;
 			}
 		}
 	}

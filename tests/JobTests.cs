@@ -154,6 +154,15 @@ public class JobTests
 		Assert.Contains("landing(Clone)", Play("1"));
 		Assert.True(Rat.onFloor);
 		Assert.Equal(0.29, rat.position.y, 0.01);
+		SoundPlay slow = Program.rat.walkSoundClip.GetComponent<SoundPlay>();
+		slow.pitchMin = slow.pitchMax = 0.5f;
+		Play("1 LeftArrow", "0.3 UpArrow");
+		GameObject step = Engine.objects.Last(go => go.name == "step(Clone)");
+		Until(() => !Engine.objects.Contains(step), 1);
+		Assert.False(step.audio.isPlaying);
+		Play("0.1 UpArrow LeftControl", "0.2 UpArrow");
+		Assert.False(Rat.onFloor);
+		Assert.True(new Vector3(Rat.rb.velocity.x, 0, Rat.rb.velocity.z).magnitude < Program.rat.speedWalk * 1.1f);
 	}
 
 	[Fact]
