@@ -138,14 +138,14 @@ public class Helpers {
       // picks the four corners of the simplex.
       int hi = u >= w ? u >= v ? 0 : 1 : v >= w ? 1 : 2;
       int lo = u < w ? u < v ? 0 : 1 : v < w ? 1 : 2;
-      return k_m(hi) + k_m(3 - hi - lo) + k_m(lo) + k_m(0);
+      return corner(hi) + corner(3 - hi - lo) + corner(lo) + corner(0);
     }
 
-    public static float normalizedNose(float x, float y, float z) {
+    public static float normalizedNoise(float x, float y, float z) {
       return (noise(x, y, z) + 0.347f) * 1.4409f;
     }
 
-    public static float normalized2Nose(float x, float y, float z) {
+    public static float normalized2Noise(float x, float y, float z) {
       return noise(x, y, z) * 2.881844f;
     }
 
@@ -158,7 +158,7 @@ public class Helpers {
     /// Adds one corner's contribution, then moves A one step along axis a for the next corner. The
     /// call order in noise matters.
     /// </summary>
-    static float k_m(int a) {
+    static float corner(int a) {
       s = (A [0] + A [1] + A [2]) * onesixth;
       float x = u - A [0] + s, y = v - A [1] + s, z = w - A [2] + s;
       // 0.6 is the squared falloff radius. Corners farther away add nothing.
@@ -177,14 +177,14 @@ public class Helpers {
     }
 
     static int shuffle(int i, int j, int k) {
-      return b_m(i, j, k, 0) + b_m(j, k, i, 1) + b_m(k, i, j, 2) + b_m(i, j, k, 3) + b_m(j, k, i, 4) + b_m(k, i, j, 5) + b_m(i, j, k, 6) + b_m(j, k, i, 7);
+      return hashBit(i, j, k, 0) + hashBit(j, k, i, 1) + hashBit(k, i, j, 2) + hashBit(i, j, k, 3) + hashBit(j, k, i, 4) + hashBit(k, i, j, 5) + hashBit(i, j, k, 6) + hashBit(j, k, i, 7);
     }
 
-    static int b_m(int i, int j, int k, int B) {
-      return T [b2_m(i, B) << 2 | b2_m(j, B) << 1 | b2_m(k, B)];
+    static int hashBit(int i, int j, int k, int B) {
+      return T [bit(i, B) << 2 | bit(j, B) << 1 | bit(k, B)];
     }
 
-    static int b2_m(int N, int B) {
+    static int bit(int N, int B) {
       return N >> B & 1;
     }
   }
