@@ -95,31 +95,31 @@ public class Logic : MonoBehaviour {
       // then.
       openingEyes -= (Time.deltaTime * 0.25f);
 
-      var a = lids[0].localPosition;
-      a.y = 5 + Mathf.Clamp01(1 - openingEyes) * 2.5f;
-      lids[0].localPosition = a;
+      var lidPos = lids[0].localPosition;
+      lidPos.y = 5 + Mathf.Clamp01(1 - openingEyes) * 2.5f;
+      lids[0].localPosition = lidPos;
 
-      a = lids[1].localPosition;
-      a.y = -5 - Mathf.Clamp01(1 - openingEyes) * 2.5f;
-      lids[1].localPosition = a;
+      lidPos = lids[1].localPosition;
+      lidPos.y = -5 - Mathf.Clamp01(1 - openingEyes) * 2.5f;
+      lids[1].localPosition = lidPos;
 
-      var a2 = darkness.material.color;
-      a2.a = Mathf.Clamp01(openingEyes);
-      darkness.material.color = a2;
+      var color = darkness.material.color;
+      color.a = Mathf.Clamp01(openingEyes);
+      darkness.material.color = color;
     }
     else if (Rat.dying > 0) {
       timeSpeed = 0.75f;
-      var a = lids[0].localPosition;
-      a.y = 5 + Mathf.Clamp01(1 - Rat.dying) * 2.5f;
-      lids[0].localPosition = a;
+      var lidPos = lids[0].localPosition;
+      lidPos.y = 5 + Mathf.Clamp01(1 - Rat.dying) * 2.5f;
+      lids[0].localPosition = lidPos;
 
-      a = lids[1].localPosition;
-      a.y = -5 - Mathf.Clamp01(1 - Rat.dying) * 2.5f;
-      lids[1].localPosition = a;
+      lidPos = lids[1].localPosition;
+      lidPos.y = -5 - Mathf.Clamp01(1 - Rat.dying) * 2.5f;
+      lids[1].localPosition = lidPos;
 
-      var a2 = darkness.material.color;
-      a2.a = Mathf.Clamp01(Rat.dying);
-      darkness.material.color = a2;
+      var color = darkness.material.color;
+      color.a = Mathf.Clamp01(Rat.dying);
+      darkness.material.color = color;
     }
     else {
       // Closing takes about 0.67 s to full black (rate 0.5, times 3). Reopening fades at rate 0.7.
@@ -132,31 +132,31 @@ public class Logic : MonoBehaviour {
         timeSpeed = 1;
       }
 
-      var a = lids[0].localPosition;
-      a.y = 5 + Mathf.Clamp01(1 - closingEyes * 3) * 2.5f;
-      lids[0].localPosition = a;
+      var lidPos = lids[0].localPosition;
+      lidPos.y = 5 + Mathf.Clamp01(1 - closingEyes * 3) * 2.5f;
+      lids[0].localPosition = lidPos;
 
-      a = lids[1].localPosition;
-      a.y = -5 - Mathf.Clamp01(1 - closingEyes * 3) * 2.5f;
-      lids[1].localPosition = a;
+      lidPos = lids[1].localPosition;
+      lidPos.y = -5 - Mathf.Clamp01(1 - closingEyes * 3) * 2.5f;
+      lids[1].localPosition = lidPos;
 
-      var a2 = darkness.material.color;
-      a2.a = Mathf.Clamp01(closingEyes * 3);
-      darkness.material.color = a2;
+      var color = darkness.material.color;
+      color.a = Mathf.Clamp01(closingEyes * 3);
+      darkness.material.color = color;
     }
 
     {
-      var a = use.transform.localScale;
+      var scale = use.transform.localScale;
       // Keeps the overlay's width matched to the screen aspect ratio.
-      a.x = a.y * Screen.width / Screen.height;
-      use.transform.localScale = a;
+      scale.x = scale.y * Screen.width / Screen.height;
+      use.transform.localScale = scale;
 
-      var a2 = use.material.color;
+      var color = use.material.color;
       if (!Rat.use && Rat.currentTrigger != null && Rat.dying == 0)
-        a2.a = Mathf.Clamp(a2.a + Time.deltaTime * 3, 0, 0.9f);
+        color.a = Mathf.Clamp(color.a + Time.deltaTime * 3, 0, 0.9f);
       else
-        a2.a = Mathf.Clamp(a2.a - Time.deltaTime * 3, 0, 0.9f);
-      use.material.color = a2;
+        color.a = Mathf.Clamp(color.a - Time.deltaTime * 3, 0, 0.9f);
+      use.material.color = color;
     }
 
     // The clock stays still until the first key press.
