@@ -169,8 +169,8 @@ public class Rat : MonoBehaviour
 		
 		// Turning slows while moving forward or back: at full forward input the turn rate is
 		// halved.
-		float sway = Input.GetAxis("Horizontal") * (1.0f-Mathf.Abs(zFactor)*0.5f);
-	 	trans.RotateAround(trans.up, sway * Time.deltaTime * rotateSpeed * Mathf.Deg2Rad * factor);
+		float turn = Input.GetAxis("Horizontal") * (1.0f-Mathf.Abs(zFactor)*0.5f);
+	 	trans.RotateAround(trans.up, turn * Time.deltaTime * rotateSpeed * Mathf.Deg2Rad * factor);
 	
 		// A jump starts only on the floor and not mid-use; holding the button then adds force for
 		// up to jumpTime seconds.
@@ -304,10 +304,10 @@ public class Rat : MonoBehaviour
 			{
 				if(rb.velocity.y < -0.5f)
 				{
-					GameObject go2 = Instantiate(jumpLandClip) as GameObject;
+					GameObject landing = Instantiate(jumpLandClip) as GameObject;
 					// Landing volume rises with fall speed: -0.5 gives 0, -2.5 or faster gives
 					// full volume.
-					go2.audio.volume = Mathf.Clamp01((-rb.velocity.y-0.5f)/2.0f);
+					landing.audio.volume = Mathf.Clamp01((-rb.velocity.y-0.5f)/2.0f);
 				}
 			}
 			
