@@ -100,7 +100,7 @@ public class TriggerBed : Trigger
 	{
 		int size = movementTarget.Length;
 		
-		float dt = 0.0f;
+		float pathPosition = 0.0f;
 		
 		max = (size-1) / speed;
 		
@@ -118,13 +118,13 @@ public class TriggerBed : Trigger
 				break;
 			}
 			
-			// The eased path position dt runs from 0 to size-1 across the transform list.
-			dt = transitionFunction(0.0f, max, counter / max) * speed;
+			// The eased pathPosition runs from 0 to size-1 across the transform list.
+			pathPosition = transitionFunction(0.0f, max, counter / max) * speed;
 			
 			targetPosition = lookAtPosition;
 			
-			int unwrappedIndex = Mathf.FloorToInt(dt);
-			float u = dt - unwrappedIndex;
+			int unwrappedIndex = Mathf.FloorToInt(pathPosition);
+			float u = pathPosition - unwrappedIndex;
 			// Indices are clamped so the spline end points repeat the first and last transforms.
 			int i = unwrappedIndex % size;
 			
