@@ -10,7 +10,7 @@ public class TriggerFood : Trigger
 	Vector3 originalPos;
 	Quaternion originalRot;
 	
-	Vector3[] arounds;
+	Vector3[] pivots;
 	
 	int current = -1;
 	
@@ -29,10 +29,10 @@ public class TriggerFood : Trigger
 		
 		// Each bowl pivot lies half a unit below its transform, so the head-dip rotates about a
 		// point below the view.
-		arounds = new Vector3[targets.Length];
+		pivots = new Vector3[targets.Length];
 		for(int i=0; i<targets.Length; i++)
 		{
-			arounds[i] = targets[i].position - targets[i].up * 0.5f;
+			pivots[i] = targets[i].position - targets[i].up * 0.5f;
 		}
 		
 		while(true)
@@ -129,10 +129,10 @@ public class TriggerFood : Trigger
 			
 			while(angle > 0.0f)
 			{
-				const float speed = 120.0f;
+				const float dipSpeed = 120.0f;
 				
-				float move = speed * Time.deltaTime;
-				targets[current].RotateAround(arounds[current], targets[current].right, move);
+				float move = dipSpeed * Time.deltaTime;
+				targets[current].RotateAround(pivots[current], targets[current].right, move);
 				angle -= move;
 				
 				yield return null;
@@ -145,12 +145,12 @@ public class TriggerFood : Trigger
 			
 			yield return new WaitForSeconds(Random.value * 0.4f + 0.8f);
 			
-			const float speed2 = 90.0f;
+			const float riseSpeed = 90.0f;
 			
 			while(angle < 30.0f)
 			{
-				float move = -speed2 * Time.deltaTime;
-				targets[current].RotateAround(arounds[current], targets[current].right, move);
+				float move = -riseSpeed * Time.deltaTime;
+				targets[current].RotateAround(pivots[current], targets[current].right, move);
 				angle -= move;
 				
 				yield return null;
