@@ -9,7 +9,7 @@ public class BackgroundSound : MonoBehaviour {
   public float maxVolume = 1;
 
   IEnumerator Start() {
-    bool started = true;
+    bool firstDay = true;
 
     // Length in seconds of the stretch from startTimesInHours[0] to startTimesInHours[3]; the play
     // times are spread across it.
@@ -49,7 +49,7 @@ public class BackgroundSound : MonoBehaviour {
         if (Logic.time > time[index]) {
           // In the first cycle, only times past noon play, since the clock starts at 12:00 and
           // earlier slots have already passed.
-          if (!started || time[index] > 43200)
+          if (!firstDay || time[index] > 43200)
             StartCoroutine(PlayAudioCR());
 
           ++index;
@@ -57,7 +57,7 @@ public class BackgroundSound : MonoBehaviour {
         yield return null;
       }
 
-      started = false;
+      firstDay = false;
 
       // Waits for the next night so each day gets one new schedule.
       while (Logic.currentLightSituation != 3) {
