@@ -16,11 +16,11 @@ public class RatCamera : MonoBehaviour
 	
 	void Awake()
 	{
-		GameObject tar = new GameObject("CAMERA ORIGIN");
-		origin = tar.transform;
-		tar.transform.parent = transform.parent;
-		tar.transform.position = transform.position;
-		tar.transform.rotation = transform.rotation;
+		GameObject originObject = new GameObject("CAMERA ORIGIN");
+		origin = originObject.transform;
+		originObject.transform.parent = transform.parent;
+		originObject.transform.position = transform.position;
+		originObject.transform.rotation = transform.rotation;
 		transform.parent = null;
 	}
 	
